@@ -1,0 +1,5 @@
+/// <summary>The friends' results on the chosen stage.</summary>
+public class UIFriendStageInfo : UIWindow
+{
+    public int mCurrentStage;
+}

@@ -1,0 +1,4 @@
+/// <summary>The hearts shown over the map.</summary>
+public class UIMapHeart : UIWindow
+{
+}

@@ -1,0 +1,5 @@
+/// <summary>While Block is set, the map takes no taps.</summary>
+public static class UIMask
+{
+    public static bool Block;
+}
