@@ -905,7 +905,7 @@ public class MapController : MonoBehaviour
         else
         {
             UIWindowManager.Singleton.GetUIWindow<UIStageInfo>().ShowWindow();
-            Map.CameraMove(true);
+            Map?.CameraMove(true);
 
             UIWindowManager.Singleton.GetUIWindow<UIFriendStageInfo>().mCurrentStage = GlobalVars.CurStageNum;
             UIWindowManager.Singleton.GetUIWindow<UIFriendStageInfo>().ShowWindow();
