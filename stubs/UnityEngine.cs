@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine;
 
@@ -449,8 +448,6 @@ public static class Engine
     private static void Call(MonoBehaviour b, string method)
     {
         MethodInfo m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        if (m == null) return;
-        try { m.Invoke(b, null); }
-        catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+        if (m != null) m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
     }
 }
