@@ -388,8 +388,14 @@ public static class Debug
 public static class Engine
 {
     internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-    private static List<KeyValuePair<MonoBehaviour, IEnumerator>> s_routines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
-    private static Dictionary<IEnumerator, float> s_waits = new Dictionary<IEnumerator, float>();
+    private static List<Routine> s_routines = new List<Routine>();
+
+    private class Routine
+    {
+        public MonoBehaviour owner;
+        public IEnumerator steps;
+        public float wait;
+    }
 
     /// <summary>Awake of new behaviours, then Start, then Update of the active and enabled ones, then coroutines.</summary>
     public static void RunFrame(float deltaTime)
@@ -407,10 +413,10 @@ public static class Engine
         {
             if (b.m_started && Runs(b)) Call(b, "Update");
         }
-        foreach (KeyValuePair<MonoBehaviour, IEnumerator> r in s_routines.ToArray())
+        foreach (Routine r in s_routines.ToArray())
         {
-            s_waits[r.Value] -= deltaTime;
-            if (r.Key.IsDestroyed || (s_waits[r.Value] <= 0 && !Step(r.Value))) s_routines.Remove(r);
+            r.wait -= deltaTime;
+            if (r.owner.IsDestroyed || (r.wait <= 0 && !Step(r))) s_routines.Remove(r);
         }
         s_behaviours.RemoveAll(b => b.IsDestroyed);
         Input.s_tapped = false;
@@ -422,21 +428,21 @@ public static class Engine
         foreach (GameObject g in GameObject.s_scene.ToArray()) Object.Destroy(g);
         s_behaviours.Clear();
         s_routines.Clear();
-        s_waits.Clear();
         Resources.Clear();
         Input.s_tapped = false;
     }
 
     internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine)
     {
-        if (Step(routine)) s_routines.Add(new KeyValuePair<MonoBehaviour, IEnumerator>(owner, routine));
+        Routine r = new Routine { owner = owner, steps = routine };
+        if (Step(r)) s_routines.Add(r);
     }
 
-    private static bool Step(IEnumerator routine)
+    private static bool Step(Routine r)
     {
-        if (!routine.MoveNext()) return false;
-        WaitForSeconds wait = routine.Current as WaitForSeconds;
-        s_waits[routine] = wait != null ? wait.m_seconds : 0;
+        if (!r.steps.MoveNext()) return false;
+        WaitForSeconds wait = r.steps.Current as WaitForSeconds;
+        r.wait = wait != null ? wait.m_seconds : 0;
         return true;
     }
 
