@@ -233,8 +233,7 @@ public class MapController : MonoBehaviour
     /// </summary>
     private bool checkKeyStage(ref int from,ref int to,out MapData data)
     {
-        int keyStageIndex = -1;
-        keyStageIndex = DataManager.Instance.m_mapDatas.isKeyStage();
+        int keyStageIndex = DataManager.Instance.m_mapDatas.isKeyStage();
         data = null;
         if (GlobalVars.m_isWinNewLevel && keyStageIndex >= 0)
         {
