@@ -52,7 +52,7 @@ public class MapController : MonoBehaviour
     /// <summary>
     /// open head particle
     /// </summary>
-    private GameObject m_lightPartical;
+    private GameObject m_lightParticle;
 
     public static bool m_headNeedMove;
     private int m_limitStage;
@@ -213,8 +213,8 @@ public class MapController : MonoBehaviour
 
         m_helpParticle = GameObject.Find("LevelHelpEffect");
         m_helpParticle.SetActive(false);
-        m_lightPartical = UIToolkits.FindChild(m_helpParticle.transform, "LevelHelpEffect02").gameObject;
-        m_lightPartical.SetActive(true);
+        m_lightParticle = UIToolkits.FindChild(m_helpParticle.transform, "LevelHelpEffect02").gameObject;
+        m_lightParticle.SetActive(true);
 
         ShowMap();
         RefreshButtons();
@@ -743,12 +743,12 @@ public class MapController : MonoBehaviour
         {
             if (stageDic.ContainsKey(j + 1))
             {
-                UIFriendIconList3DModule FiendList = UIFriendIconList3DModule.Create(null);
-                FiendList.SetData(stageDic[j + 1], j + 1);
-                FiendList.transform.parent = m_stageBtns[j];
-                FiendList.transform.localPosition = new Vector3(3f, 1.1f, 0);
-                FiendList.transform.localRotation = Quaternion.Euler(Vector3.zero);
-                mFriendIconDic.Add(j + 1, FiendList);
+                UIFriendIconList3DModule friendList = UIFriendIconList3DModule.Create(null);
+                friendList.SetData(stageDic[j + 1], j + 1);
+                friendList.transform.parent = m_stageBtns[j];
+                friendList.transform.localPosition = new Vector3(3f, 1.1f, 0);
+                friendList.transform.localRotation = Quaternion.Euler(Vector3.zero);
+                mFriendIconDic.Add(j + 1, friendList);
             }
         }
     }
@@ -773,13 +773,13 @@ public class MapController : MonoBehaviour
         {
 
             //先获得当前关的信息.
-            StageData m_stageData = new StageData();
-            m_stageData.LoadStageData(GlobalVars.HeadStagePos);
+            StageData stageData = new StageData();
+            stageData.LoadStageData(GlobalVars.HeadStagePos);
 
             m_helpParticle.SetActive(vis);
             m_helpParticle.transform.parent = m_stageBtns[GlobalVars.AvailabeStageCount - 1];
             //WARNNING:如果剧情关的美术图片有变更，请确保此处的数字的同步修改.
-            if (m_stageData.IsStoryStage != 1)
+            if (stageData.IsStoryStage != 1)
             {
                 m_helpParticle.transform.localPosition = Vector3.zero;
             }
@@ -792,13 +792,13 @@ public class MapController : MonoBehaviour
             m_helpParticle.GetComponent<ParticleSystem>().Play(true);
             // The "REF_064" animator is shown only while the effect is inside the map camera's
             // view.
-            bool isHaveAinmator = Utils.IsShowInCamera(m_map.GetCamera(), m_helpParticle);
+            bool isInCamera = Utils.IsShowInCamera(m_map.GetCamera(), m_helpParticle);
             Animator[] animators = m_helpParticle.GetComponentsInChildren<Animator>(true);
             foreach (Animator animator in animators)
             {
                 if (animator.gameObject.name == "REF_064")
                 {
-                    animator.gameObject.SetActive(isHaveAinmator);
+                    animator.gameObject.SetActive(isInCamera);
                 }
             }
 
