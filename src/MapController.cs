@@ -360,11 +360,11 @@ public class MapController : MonoBehaviour
     {
         yield return new WaitForSeconds(m_expanseStopTime);
 
-        Transform t = m_stageBtns[from - 1];
-        Transform tt = m_stageBtns[to - 1];
+        Transform fromBtn = m_stageBtns[from - 1];
+        Transform toBtn = m_stageBtns[to - 1];
 
-        float zFrom = t.localPosition.z;
-        float zTo = tt.localPosition.z;
+        float zFrom = fromBtn.localPosition.z;
+        float zTo = toBtn.localPosition.z;
 
         int checkIndex = from;
         m_expanseTween.from.z = Map3D.clampZ(zFrom);
@@ -504,7 +504,7 @@ public class MapController : MonoBehaviour
                     {
                         // The stage number is copied because m_newStageNumber is reset to -1
                         // below, before the delayed call runs.
-                        int tempNum = m_newStageNumber;
+                        int stageNumber = m_newStageNumber;
                         bool isRated = false;
 
                         Timer.AddDelayFunc(m_openPanelTime, () =>
@@ -515,7 +515,7 @@ public class MapController : MonoBehaviour
                             }
                             else
                             {
-                                m_map.SetClickedStage(tempNum);
+                                m_map.SetClickedStage(stageNumber);
                                 OnStageClicked();
                             }
                         });
