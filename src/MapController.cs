@@ -593,18 +593,18 @@ public class MapController : MonoBehaviour
         {
             if (GlobalVars.StageStarArray[stageNum - 1] >= i)
             {
-                Transform transform = UIToolkits.FindChild(m_stageBtns[stageNum - 1], "Star" + i);
-                if (transform)
+                Transform star = UIToolkits.FindChild(m_stageBtns[stageNum - 1], "Star" + i);
+                if (star)
                 {
-                    transform.gameObject.SetActive(true);
+                    star.gameObject.SetActive(true);
                 }
             }
             else
             {
-                Transform transform = UIToolkits.FindChild(m_stageBtns[stageNum - 1], "Star" + i);
-                if (transform)
+                Transform star = UIToolkits.FindChild(m_stageBtns[stageNum - 1], "Star" + i);
+                if (star)
                 {
-                    transform.gameObject.SetActive(false);
+                    star.gameObject.SetActive(false);
                 }
             }
         }
@@ -661,17 +661,17 @@ public class MapController : MonoBehaviour
 
             for (int j = 1; j <= 3; j++)
             {
-                Transform transform = UIToolkits.FindChild(m_stageBtns[i], "Star" + j);
+                Transform star = UIToolkits.FindChild(m_stageBtns[i], "Star" + j);
 
-                if (transform != null)
+                if (star != null)
                 {
                     if (GlobalVars.StageStarArray[i] >= j)
                     {
-                        transform.gameObject.SetActive(true);
+                        star.gameObject.SetActive(true);
                     }
                     else
                     {
-                        transform.gameObject.SetActive(false);
+                        star.gameObject.SetActive(false);
                     }
                 }
             }
